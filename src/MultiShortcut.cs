@@ -89,7 +89,7 @@ namespace MediaPortal.MultiShortcut
             // The section name is the assembly file name without folder, without anything after
             // the first dot, and without a trailing _number. For example, ...\MultiShortcut_3.dll
             // gives MultiShortcut_3, then FindID makes it MultiShortcut.
-            string[] split = m_Name.Split('\\');
+            string[] split = m_Name.Split(Path.DirectorySeparatorChar);
             m_Name = split[split.Length - 1];
 
             split = m_Name.Split('.');
