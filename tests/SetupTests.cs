@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using Xunit;
 using HostConfig = MediaPortal.Configuration.Config;
 
@@ -22,7 +21,7 @@ namespace MediaPortal.MultiShortcut.Tests
             TestHost.Answer(plugin.ShowPlugin, config =>
             {
                 version = config.VarVersion.Text;
-                TestHost.OK(settings =>
+                TestHost.Edit(settings =>
                 {
                     settings.Caption = "Films";
                     settings.Picture = "hover_films";
@@ -48,11 +47,7 @@ namespace MediaPortal.MultiShortcut.Tests
             TestHost.Reset();
             MultiShortcut plugin = new MultiShortcut();
 
-            TestHost.Answer(plugin.ShowPlugin, config =>
-            {
-                ((ConfigWrapper)config.Controls.OfType<System.Windows.Forms.PropertyGrid>().Single().SelectedObject).Caption = "Films";
-                config.button2.PerformClick();
-            });
+            TestHost.Answer(plugin.ShowPlugin, TestHost.Edit(settings => settings.Caption = "Films", true));
 
             Assert.Null(TestHost.Stored("caption"));
         }
@@ -81,7 +76,7 @@ namespace MediaPortal.MultiShortcut.Tests
                 TestHost.HostSetting("skin", "name", "Blue");
                 MultiShortcut plugin = new MultiShortcut();
 
-                var seen = TestHost.Answer(plugin.ShowPlugin, TestHost.OK(settings =>
+                var seen = TestHost.Answer(plugin.ShowPlugin, TestHost.Edit(settings =>
                 {
                     settings.ExeFile = "/bin/sh";
                     refused.Item1(settings);

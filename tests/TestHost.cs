@@ -84,12 +84,13 @@ namespace MediaPortal.MultiShortcut.Tests
             return seen;
         }
 
-        public static Action<Config> OK(Action<ConfigWrapper> edit)
+        // Edits the settings through the dialog's grid, then presses OK or Cancel.
+        public static Action<Config> Edit(Action<ConfigWrapper> edit, bool cancel = false)
         {
             return config =>
             {
                 edit((ConfigWrapper)config.Controls.OfType<PropertyGrid>().Single().SelectedObject);
-                config.button1.PerformClick();
+                (cancel ? config.button2 : config.button1).PerformClick();
             };
         }
 
