@@ -661,6 +661,7 @@ namespace MediaPortal.MultiShortcut
 
             // Position and file are saved so the Exited handler can resume playback there. A
             // restart is planned only for non-TV playback in the internal player.
+            _PlayerNeedRestart = false;
             if (m_StopPlayer && g_Player.Playing)
             {
                 _CurrentPosition = g_Player.CurrentPosition;
@@ -881,7 +882,7 @@ namespace MediaPortal.MultiShortcut
         {
             // Only the first successful start hides the window. Input devices are stopped before
             // the window is looked up by its exact title, and a second title is tried if the first
-            // is not found.
+            // is not found. If neither is found, input devices are started again.
             if (m_HandleMPWindow && !_MPWindowHidden)
             {
                 InputDevices.InputDevices.Stop();
@@ -898,6 +899,10 @@ namespace MediaPortal.MultiShortcut
                     {
                         Win32Wrapper.ShowWindow(m_MP_WindowHWND, (int)WindowStyle.WS_MINIMISE);
                         _MPWindowHidden = true;
+                    }
+                    else
+                    {
+                        InputDevices.InputDevices.Init();
                     }
                 }
             }

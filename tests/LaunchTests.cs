@@ -61,18 +61,20 @@ namespace MediaPortal.MultiShortcut.Tests
             string folder = TestHost.Temp();
             string main = TestHost.Script(Path.Combine(folder, "main"), "0.5");
             bool[][] cases = { new[] { false, false }, new[] { true, false }, new[] { false, true } };
+            TestHost.Reset("exefile", main, "StopPlayer", "yes", "RestartPlayer", "yes");
+            // One window serves every launch, as in the host, so a later launch must not resume the earlier film.
+            MultiShortcut plugin = new MultiShortcut();
 
             try
             {
                 for (int i = 0; i < cases.Length; i++)
                 {
-                    TestHost.Reset("exefile", main, "StopPlayer", "yes", "RestartPlayer", "yes");
                     g_Player.IsTV = cases[i][0];
                     g_Player.IsExternalPlayer = cases[i][1];
                     g_Player.Play("film.mkv");
                     g_Player.SeekAbsolute(42.5);
 
-                    TestHost.Launch(new MultiShortcut());
+                    TestHost.Launch(plugin);
                     Assert.False(g_Player.Playing);
                     TestHost.Log(i + 1);
 
