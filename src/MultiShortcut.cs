@@ -919,8 +919,7 @@ namespace MediaPortal.MultiShortcut
             {
                 // The restart script is expected as restart.vbs directly in the application base
                 // folder, and it runs with that folder as the current directory.
-                string folderProgAbsolut = _InstalledMPFolder;
-                string command = folderProgAbsolut + "restart.vbs";
+                string command = _InstalledMPFolder + "restart.vbs";
                 Process newProcess = new Process();
                 newProcess.StartInfo.UseShellExecute = true;
                 newProcess.EnableRaisingEvents = false;
